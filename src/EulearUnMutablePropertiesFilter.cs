@@ -3,7 +3,8 @@ using DynamicHearing.Eulear.EulearApi.PropertyItems;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.Framework;
+using DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.Framework;
+using PropertyItemIds = DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds;
 
 namespace DORRAVEL.IHearYou.Backup
 {

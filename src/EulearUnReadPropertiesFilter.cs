@@ -2,7 +2,8 @@ using DORRAVEL.Eulear.PropertyItems;
 using DynamicHearing.Eulear.EulearApi.PropertyItems;
 using System.Collections.Generic;
 using System.Linq;
-using static DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.Framework;
+using DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.Framework;
+using PropertyItemIds = DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds;
 using static DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.VoicePrompts.VoicePromptsPropertyItemIds;
 
 namespace DORRAVEL.IHearYou.Backup

@@ -5,10 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using DORRAVEL.IHearYou;
-using DORRAVEL.IHearYou.Proxies;
-using DORRAVEL.IHearYou.Helpers;
-using DORRAVEL.IHearYou.Constants;
-using DORRAVEL.IHearYou.Proxies.Contracts;
 using Newtonsoft.Json;
 
 namespace DORRAVEL.IHearYou.Backup

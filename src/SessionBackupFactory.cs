@@ -5,12 +5,10 @@ using StandardPropertyItemIds = DynamicHearing.Eulear.EulearApi.PropertyItems.Pr
 using DynamicHearing.Eulear.EulearApi.PropertyItems;
 using System.Collections.Generic;
 using DORRAVEL.Eulear.PropertyItems;
-using DORRAVEL.IHearYou.Proxies;
 using DORRAVEL.Models;
 using DORRAVEL.Models.Device;
 using DORRAVEL.Models.Fitting;
 using DORRAVEL.InfoPredict.Platform;
-using DORRAVEL.IHearYou.Proxies.Contracts;
 using System;
 
 namespace DORRAVEL.IHearYou.Backup
@@ -42,7 +40,7 @@ namespace DORRAVEL.IHearYou.Backup
 				(Ear)haMda.Side,
 				haMda.Serial,
 				haModel.FirmwareVersion,
-				new Proxies.SessionModel(haModel)
+				new SessionModel(haModel)
 			);
 
 			var tempHearingInfo = new HearingInfo(haMda.InsituComfortLevels, haMda.BoneConductionLevels, haMda.HearingThresholdLevels, haMda.SpeechPerceptionTest);

@@ -22,14 +22,11 @@ using DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.MCE;
 using DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.MCNS;
 using DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.MFI;
 using DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.MixedMode;
-using DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.SoftWNR;
-using DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.SpeechSenseAndEcho;
 using DynamicHearing.Eulear.EulearApi.PropertyItems.PropertyItemIds.WNR;
 using DynamicHearing.Eulear.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AmplificationModes = DORRAVEL.InfoPredict.Platform.AmplificationModes;
 using HearingAidPlatform = DynamicHearing.Eulear.EulearApi.HearingAidPlatform;
 using ProgramCode = DORRAVEL.Models.Fitting.ProgramCode;
 
@@ -454,6 +451,16 @@ namespace DORRAVEL.IHearYou.Backup
 				Frequency = (int)p.X,
 				Value = p.Y
 			});
+		}
+
+		/// <summary>
+		/// The reverse of SerialiseCasPropertyAsProfileDataPoint: one curve per CAS target, with a
+		/// point per frequency.
+		/// </summary>
+		internal static IEnumerable<PointsPropertyItem> DeserialiseCasProfileDataPoints(IEnumerable<ProfileDataPoint> dataPoints)
+		{
+			return dataPoints.GroupBy(p => p.DataType)
+				.Select(g => new PointsPropertyItem(CasParameterWebserviceToEulear.GetRightValue(g.Key), g.Select(p => new Point(p.Frequency, p.Value))));
 		}
 
 		/// <summary>
