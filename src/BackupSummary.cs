@@ -25,8 +25,7 @@ namespace DORRAVEL.IHearYou.Backup
 
         /// <summary>
         /// Parses exactly the 18-character TimeFormat layout and always yields a UTC time, as the
-        /// constructor requires; out-of-range fields such as month 13 throw from the DateTime
-        /// constructor instead of returning false.
+        /// constructor requires; out-of-range fields such as month 13 return false.
         /// </summary>
         private static bool TryParseDateTime(string formattedDateTime, out DateTime output)
         {
@@ -60,8 +59,14 @@ namespace DORRAVEL.IHearYou.Backup
                 && int.TryParse(formattedDateTime.Substring(secondStart, secondLength), out int second)
                 && int.TryParse(formattedDateTime.Substring(millisecondStart, millisecondLength), out int millisecond))
             {
-                output = new DateTime(year, month, day, hour, minute, second, millisecond, DateTimeKind.Utc);
-                return true;
+                try
+                {
+                    output = new DateTime(year, month, day, hour, minute, second, millisecond, DateTimeKind.Utc);
+                    return true;
+                }
+                catch (ArgumentOutOfRangeException)
+                {
+                }
             }
 
             output = default(DateTime);
@@ -157,9 +162,8 @@ namespace DORRAVEL.IHearYou.Backup
 
         private static bool FilePathIsValid(string path)
         {
-            // Allows an invalid character only at index zero, since the check is <= 0.
             return !string.IsNullOrEmpty(path)
-                   && path.IndexOfAny(Path.GetInvalidFileNameChars()) <= 0;
+                   && path.IndexOfAny(Path.GetInvalidFileNameChars()) < 0;
         }
 
         public DateTime BackupTimeInUTC { get; }
@@ -225,14 +229,13 @@ namespace DORRAVEL.IHearYou.Backup
         }
 
         /// <summary>
-        /// Hashes the exact time and name while Equals compares them loosely, so equal summaries
-        /// can give different hash codes.
+        /// Leaves out the time and hashes only the letters and digits of the name, since Equals
+        /// compares them loosely, so equal summaries give equal hash codes.
         /// </summary>
         public override int GetHashCode()
         {
             int hashCode = -366995689;
-            hashCode = (hashCode * -1521134295) + this.BackupTimeInUTC.GetHashCode();
-            hashCode = (hashCode * -1521134295) + EqualityComparer<string>.Default.GetHashCode(this.Name);
+            hashCode = (hashCode * -1521134295) + EqualityComparer<string>.Default.GetHashCode(new string(OnlyValidChars(this.Name).ToArray()));
             hashCode = (hashCode * -1521134295) + EqualityComparer<string>.Default.GetHashCode(this.SerialId);
             hashCode = (hashCode * -1521134295) + this.Ear.GetHashCode();
             hashCode = (hashCode * -1521134295) + this.MarketingModel.GetHashCode();
