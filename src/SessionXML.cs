@@ -252,21 +252,22 @@ namespace DORRAVEL.IHearYou.Backup
 				var datatype = dataPoint.DataKey;
 				var value = (decimal)dataPoint.Value;
 				string eulearDatatype;
-				// The lookups run in a fixed order: the per-instance table, then
-				// DatatypeDeserialisations, then the global table. A key found in an earlier table
-				// is never checked against a later one. ENRCMA appears in both of the first two,
-				// so the first table decides how it is written.
-				if (this.DatatypeWebserviceToEulear.TryGetRightValue(datatype, out eulearDatatype))
-				{
-					yield return new DatabaseSerialisedPropertyItem(eulearDatatype, value);
-				}
-				else if (DatatypeDeserialisations.ContainsKey(datatype))
+				// The lookups run in a fixed order: DatatypeDeserialisations, then the
+				// per-instance table, then the global table. A key found in an earlier table is
+				// never checked against a later one. ENRCMA appears in both of the first two, so
+				// it is written to all 16 ENR channels; the per-instance table names channel 0
+				// alone, for serialising.
+				if (DatatypeDeserialisations.ContainsKey(datatype))
 				{
 					var deserialisedProperties = DatatypeDeserialisations[datatype].Invoke(value, sourceModel, targetModel);
 					foreach (var deserialisedProperty in deserialisedProperties)
 					{
 						yield return deserialisedProperty;
 					}
+				}
+				else if (this.DatatypeWebserviceToEulear.TryGetRightValue(datatype, out eulearDatatype))
+				{
+					yield return new DatabaseSerialisedPropertyItem(eulearDatatype, value);
 				}
 				else if (GlobalDatatypeToEulearDeserialisation.ContainsKey(datatype))
 				{

@@ -81,7 +81,9 @@ namespace DORRAVEL.IHearYou.Backup
                         throw new InvalidTuneupException("Invalid File Extension", nameof(fileExtension));
                 }
             }
-            catch (XmlException)
+            // XmlSerializer wraps a malformed document's XmlException in an
+            // InvalidOperationException.
+            catch (InvalidOperationException)
             {
                 throw new InvalidTuneupException("Invalid XML File", nameof(fileStream));
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using DORRAVEL.Eulear.PropertyItems;
 using DORRAVEL.InfoPredict.Platform;
 using DORRAVEL.Models;
 using DORRAVEL.Models.Audiology;
@@ -87,6 +88,12 @@ namespace DORRAVEL.IHearYou.Backup.Tests
                 Group(TuneAlertsPropertyItemIds.TuneAlertsModule,
                     Group("LowBattery", Bool(TuneAlertsPropertyItemIds.Enabled, true), Num(TuneAlertsPropertyItemIds.CustomId, 201), Group(TuneAlertsPropertyItemIds.Notes, Num("0", 440)))),
                 Group(MfiPropertyItemIds.MfiModule, Num(MfiPropertyItemIds.StreamingDefaultMicLevel_dB, -4)))));
+
+        /// <summary>
+        /// Gets the full path of a converted setting.
+        /// </summary>
+        public static string PathOf(PropertyItem item) =>
+            item is DatabaseSerialisedPropertyItem database ? database.QualifiedIdentifier : item is SerialisedPropertyItem serialised ? serialised.QualifiedIdentifier : item.Identifier;
 
         public static string NewFolder() => Path.Combine(Path.GetTempPath(), "ihy-tests-" + Guid.NewGuid().ToString("N"));
     }
