@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using DORRAVEL.IHearYou.DataStorage.Model;
 using DORRAVEL.Models;
@@ -53,9 +52,7 @@ namespace DORRAVEL.IHearYou.Backup.Tests
                 },
                 HearingData = SessionXML.SerialiseHearingData(mda.HearingThresholdLevels, mda.BoneConductionLevels, mda.InsituComfortLevels, mda.SpeechPerceptionTest).ToList()
             };
-            var file = Path.Combine(NewFolder(), "right.tuneup");
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, JsonConvert.SerializeObject(tuneup));
+            var file = WriteFile("right.tuneup", JsonConvert.SerializeObject(tuneup));
 
             var read = TuneupFileReader.GetSerialisedFiles(new[] { file }, new Version(1, 70)).Single();
             var data = SessionXml.DeserialiseTuneup(read, Model(DorravelModelCode.FL, manufacturer: Manufacturer.Dorravel), device);

@@ -96,5 +96,17 @@ namespace DORRAVEL.IHearYou.Backup.Tests
             item is DatabaseSerialisedPropertyItem database ? database.QualifiedIdentifier : item is SerialisedPropertyItem serialised ? serialised.QualifiedIdentifier : item.Identifier;
 
         public static string NewFolder() => Path.Combine(Path.GetTempPath(), "ihy-tests-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>
+        /// Writes a file of the given name into a new folder and gives its path.
+        /// </summary>
+        public static string WriteFile(string name, string text)
+        {
+            var folder = NewFolder();
+            Directory.CreateDirectory(folder);
+            var path = Path.Combine(folder, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using DORRAVEL.Eulear.PropertyItems;
 using DORRAVEL.IHearYou.DataStorage.Model;
@@ -67,15 +66,6 @@ namespace DORRAVEL.IHearYou.Backup.Tests
   ""HearingAidInfo"": { ""MarketingModel"": ""Atlas"", ""Programs"": [ { ""ProfileEar"": ""Right"", ""ProfileNumber"": 2, ""ProgramCode"": ""Music"",
     ""ProfileData"": [ { ""DataKey"": ""FME"", ""Value"": 1 }, { ""DataKey"": ""ENRCMA"", ""Value"": 9 } ] } ] },
   ""HearingData"": [ { ""DataType"": ""HearingThreshold"", ""FrequencyHz"": 500, ""ValuedB"": 25 } ] }";
-
-        private static string WriteFile(string name, string text)
-        {
-            var folder = NewFolder();
-            Directory.CreateDirectory(folder);
-            var path = Path.Combine(folder, name);
-            File.WriteAllText(path, text);
-            return path;
-        }
 
         private static Tuneup ReadOne(string name, string text) => TuneupFileReader.GetSerialisedFiles(new[] { WriteFile(name, text) }, AppVersion).Single();
 
