@@ -236,8 +236,9 @@ namespace DORRAVEL.IHearYou.Backup
 				.Select(arg => new TuneupProgram(arg.ProfileEar, arg.ProfileNumber + 1, arg.ProgramCode, arg.CasParameters.ToList(), ConvertToEulearKeyValue(arg.ProfileData, tuneupData.HearingAidInfo.MarketingModel, targetModel, eulearDevice).ToList()));
 
 			// Every global converter yields SerialisedPropertyItem. Items of any other type would
-			// become null through the as cast.
-			var eulearProperties = ConvertToEulearKeyValue(tuneupData.HearingAidInfo.GlobalData, tuneupData.HearingAidInfo.MarketingModel, targetModel, eulearDevice).Select(arg => arg as SerialisedPropertyItem);
+			// become null through the as cast. A null GlobalData is read as no keys, as in
+			// CanTuneupBeDeserialised.
+			var eulearProperties = ConvertToEulearKeyValue(tuneupData.HearingAidInfo.GlobalData ?? Enumerable.Empty<KeyValueDataPoint>(), tuneupData.HearingAidInfo.MarketingModel, targetModel, eulearDevice).Select(arg => arg as SerialisedPropertyItem);
 
 			return new TuneupData(programs.ToList(), tuneupData.HTLs, tuneupData.ICLs, eulearProperties.ToList());
 		}

@@ -87,7 +87,9 @@ namespace DORRAVEL.IHearYou.Backup
             {
                 throw new InvalidTuneupException("Invalid XML File", nameof(fileStream));
             }
-            catch (JsonReaderException)
+            // JsonException is the base of Newtonsoft's reader and serialisation errors, so a
+            // cut-short file and a value its type can't take are both refused here.
+            catch (JsonException)
             {
                 throw new InvalidTuneupException("Invalid JSON File", nameof(fileStream));
             }
@@ -117,8 +119,9 @@ namespace DORRAVEL.IHearYou.Backup
                 var tuneup = JsonConvert.DeserializeObject<Tuneup>(text);
 
                 // Only the JSON path checks this field here, and a JSON file without it is refused
-                // before it reaches version validation.
-                if (tuneup.MinimumSupportedIHYVersion == null)
+                // before it reaches version validation. An empty file gives a null tuneup, which
+                // is refused the same way.
+                if (tuneup?.MinimumSupportedIHYVersion == null)
                 {
                     throw new InvalidTuneupException("Required min IHY version does not exist.", nameof(Tuneup.MinimumSupportedIHYVersion));
                 }

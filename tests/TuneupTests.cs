@@ -143,6 +143,8 @@ namespace DORRAVEL.IHearYou.Backup.Tests
         [InlineData("a.txt", "{}", "a.txt could not be read")]
         [InlineData("a.tuneup", @"{ ""Scope"": ""Left"", ""HearingAidInfo"": {} }", "a.tuneup could not be read")]
         [InlineData("a.tuneup", "this is not json", "a.tuneup could not be read")]
+        [InlineData("a.tuneup", @"{ ""Scope"": ", "a.tuneup could not be read")]
+        [InlineData("a.tuneup", "", "a.tuneup could not be read")]
         [InlineData("a.xml", "<patch><Scope>Left</Scope>", "a.xml could not be read")]
         [InlineData("a.tuneup", @"{ ""MinimumSupportedIHYVersion"": ""1.80"", ""Scope"": ""Left"", ""HearingAidInfo"": {} }", "needs app version 1.80")]
         [InlineData("a.tuneup", @"{ ""MinimumSupportedIHYVersion"": ""1.62"", ""HearingAidInfo"": {} }", "which ear")]
@@ -198,6 +200,12 @@ namespace DORRAVEL.IHearYou.Backup.Tests
         {
             Assert.Equal(new[] { "1" }, ConvertGlobal(Model(DorravelModelCode.AT), "StartupDelay", 1).Select(p => p.Value));
             Assert.Empty(ConvertGlobal(Model(DorravelModelCode.AT), "StreamingMicLevel", -4));
+
+            var withoutGlobalData = Tuneup(MarketingModel.Atlas);
+            withoutGlobalData.HearingAidInfo.GlobalData = null;
+            var sessionXml = new SessionXML(CasModule);
+            Assert.True(sessionXml.CanTuneupBeDeserialised(withoutGlobalData));
+            Assert.Empty(sessionXml.DeserialiseTuneup(withoutGlobalData, Model(DorravelModelCode.AT), Device(Mda())).GlobalEulearProperties);
         }
 
         [Fact]
