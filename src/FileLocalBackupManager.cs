@@ -27,7 +27,7 @@ namespace DORRAVEL.IHearYou.Backup
 
 		private static async Task<SessionBackup> GetBackedUpData(string path)
 		{
-			using (FileStream fs = new FileStream(path, FileMode.Open))
+			using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
 			using (StreamReader r = new StreamReader(fs, Encoding.UTF8))
 			{
 				return JsonConvert.DeserializeObject<SessionBackup>(await r.ReadToEndAsync());

@@ -28,7 +28,7 @@ namespace DORRAVEL.IHearYou.Backup
             foreach (var filePath in files)
             {
                 var fileExtension = Path.GetExtension(filePath);
-                using (FileStream fileStream = new FileStream(filePath, FileMode.Open))
+                using (FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                 {
                     Tuneup serialisedFile;
                     try
@@ -95,6 +95,8 @@ namespace DORRAVEL.IHearYou.Backup
             }
         }
 
+        private static XmlSerializer xmlSerializer;
+
         private static Tuneup ReadXMLFile(Stream fileStream)
         {
             using (XmlReader reader = XmlReader.Create(fileStream))
@@ -106,7 +108,8 @@ namespace DORRAVEL.IHearYou.Backup
                     IsNullable = true
                 };
 
-                XmlSerializer serializer = new XmlSerializer(typeof(Tuneup), root);
+                // This constructor builds a new assembly on each call, so the serializer is kept.
+                XmlSerializer serializer = xmlSerializer ?? (xmlSerializer = new XmlSerializer(typeof(Tuneup), root));
                 return (Tuneup)serializer.Deserialize(reader);
             }
         }
