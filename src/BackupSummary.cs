@@ -144,7 +144,7 @@ namespace DORRAVEL.IHearYou.Backup
                 .SequenceEqual(OnlyValidChars(second));
         }
 
-        private static System.Collections.Generic.IEnumerable<char> OnlyValidChars(string s)
+        private static IEnumerable<char> OnlyValidChars(string s)
         {
             return s
                 .Where(c => char.IsLetterOrDigit(c));

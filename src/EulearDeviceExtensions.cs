@@ -31,7 +31,7 @@ namespace DORRAVEL.IHearYou.Backup
         /// </summary>
         private static IEnumerable<string> GetEnabledVoicePromptsIdentifiers(this Device eulearDevice)
 		{
-			var voicePromptsModule = ((PropertyItem)eulearDevice.Properties)[VoicePromptsPropertyItemIds.VoicePromptsModule] as PropertyGroup;
+			var voicePromptsModule = eulearDevice.Properties[VoicePromptsPropertyItemIds.VoicePromptsModule] as PropertyGroup;
 			if (voicePromptsModule.IsNull())
 			{
 				return Enumerable.Empty<string>();
@@ -64,7 +64,7 @@ namespace DORRAVEL.IHearYou.Backup
         private static decimal GetTypicalVoicePromptVolume(this Device eulearDevice)
         {
             return EnabledVoicePromptsVolumeEulearProperties(eulearDevice)
-                .Select(d => ((PropertyItem)eulearDevice.Properties)[d].AsNumeric().Value)
+                .Select(d => eulearDevice.Properties[d].AsNumeric().Value)
                 .Where(n => n <= MaximumVoicePromptVolume_dBFS && n >= MinimumVoicePromptVolume_dBFS)
                 .DefaultIfEmpty(-6)
                 .FirstOrDefault();
@@ -80,7 +80,7 @@ namespace DORRAVEL.IHearYou.Backup
 
 		internal static bool AreTuneAlertsAvailable(this Device eulearDevice)
 		{
-			var tuneAlertsModule = ((PropertyItem)eulearDevice.Properties)[TuneAlertsModuleEulearIdentifier] as PropertyGroup;
+			var tuneAlertsModule = eulearDevice.Properties[TuneAlertsModuleEulearIdentifier] as PropertyGroup;
 			if (tuneAlertsModule.IsNotNull())
 			{
 				return tuneAlertsModule
@@ -97,7 +97,7 @@ namespace DORRAVEL.IHearYou.Backup
 		/// </summary>
 		internal static decimal TuneAlertsVolume(this Device eulearDevice)
 		{
-			var tuneAlertsModule = ((PropertyItem)eulearDevice.Properties)[TuneAlertsModuleEulearIdentifier] as PropertyGroup;
+			var tuneAlertsModule = eulearDevice.Properties[TuneAlertsModuleEulearIdentifier] as PropertyGroup;
 			var tuneAlertsCustomId = tuneAlertsModule
 					.Where(p => p[TuneAlertsPropertyItemIds.Enabled].AsBoolOrFalseIfNull())
 					.Select(p => p[TuneAlertsPropertyItemIds.CustomId])
@@ -114,7 +114,7 @@ namespace DORRAVEL.IHearYou.Backup
 
 		internal static decimal StartupDelay(this Device eulearDevice)
 		{
-			return ((PropertyItem)eulearDevice.Properties)[StartupDelayEulearIdentifier].AsNumeric().Value;
+			return eulearDevice.Properties[StartupDelayEulearIdentifier].AsNumeric().Value;
 		}
 
 		/// <summary>
@@ -125,14 +125,14 @@ namespace DORRAVEL.IHearYou.Backup
 		{
 			return Enumerable.Range(0, ProgramCount)
 					.Select(programIndex => $"{StandardPropertyItemIds.Programs}.{programIndex}.{ProgramConfigPropertyItemIds.ProgramConfigModule}.{ProgramConfigPropertyItemIds.VolumeMax_dB}")
-					.Where(arg => ((PropertyItem)eulearDevice.Properties)[arg].IsNotNull());
+					.Where(arg => eulearDevice.Properties[arg].IsNotNull());
 		}
 
 		internal static IEnumerable<string> VolumeMinEulearProperties(this Device eulearDevice)
 		{
 			return Enumerable.Range(0, ProgramCount)
 					.Select(programIndex => $"{StandardPropertyItemIds.Programs}.{programIndex}.{ProgramConfigPropertyItemIds.ProgramConfigModule}.{ProgramConfigPropertyItemIds.VolumeMin_dB}")
-					.Where(arg => ((PropertyItem)eulearDevice.Properties)[arg].IsNotNull());
+					.Where(arg => eulearDevice.Properties[arg].IsNotNull());
 		}
 
 		/// <summary>
@@ -141,7 +141,7 @@ namespace DORRAVEL.IHearYou.Backup
 		internal static bool IsProgramEnabled(this Device eulearDevice, int programNumber)
 		{
 			var propName = $"{StandardPropertyItemIds.Programs}.{programNumber}.{StandardPropertyItemIds.ProgramEnabled}";
-			return ((PropertyItem)eulearDevice.Properties)[propName].IsNotNull() && ((PropertyItem)eulearDevice.Properties)[propName].AsBool();
+			return eulearDevice.Properties[propName].IsNotNull() && eulearDevice.Properties[propName].AsBool();
 		}
 	}
 }

@@ -23,7 +23,7 @@ namespace DORRAVEL.IHearYou.Backup
 
 		#region Initialisation
 
-		public ProgramCodesLookup(Models.Device.IModel platformModel, Mda hearingAidMda)
+		public ProgramCodesLookup(IModel platformModel, Mda hearingAidMda)
 		{
 			if (hearingAidMda == null)
 				throw new ArgumentNullException(nameof(hearingAidMda));
@@ -33,7 +33,7 @@ namespace DORRAVEL.IHearYou.Backup
 			this.InnerDictionary = hearingAidMda.ProgramCodes;
 			// On Atlas models, program 8 is fixed to Streaming and takes priority over the MDA
 			// entry.
-			if (platformModel.MarketingModel == DORRAVEL.Models.Device.MarketingModel.Atlas)
+			if (platformModel.MarketingModel == MarketingModel.Atlas)
 				ExtraPrograms = new Dictionary<ProgramSlotKey, ProgramCode>()
 				{
 					{ ProgramSlotKey.FromNumber(8), ProgramCode.Streaming }

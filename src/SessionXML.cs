@@ -538,9 +538,9 @@ namespace DORRAVEL.IHearYou.Backup
 			}
 			else if (qualifiedIdentifier == $"{DdmPropertyItemIds.DdmModule}.{DdmPropertyItemIds.FixedPolarPattern}")
 			{
-				if (polarPatternTwoWay.ContainsRightKey((decimal)value))
+				if (polarPatternTwoWay.ContainsRightKey(value))
 				{
-					return polarPatternTwoWay.GetLeftValue((decimal)value);
+					return polarPatternTwoWay.GetLeftValue(value);
 				}
 				throw new NotImplementedException($"Fixed polar pattern for Serialised {value} was not recognised");
 			}
