@@ -138,9 +138,9 @@ namespace DORRAVEL.IHearYou.Backup
 		/// <summary>
 		/// An absent ProgramEnabled property counts as disabled rather than throwing.
 		/// </summary>
-		internal static bool IsProgramEnabled(this Device eulearDevice, int programNumber)
+		internal static bool IsProgramEnabled(this Device eulearDevice, int programIndex)
 		{
-			var propName = $"{StandardPropertyItemIds.Programs}.{programNumber}.{StandardPropertyItemIds.ProgramEnabled}";
+			var propName = $"{StandardPropertyItemIds.Programs}.{programIndex}.{StandardPropertyItemIds.ProgramEnabled}";
 			return eulearDevice.Properties[propName].IsNotNull() && eulearDevice.Properties[propName].AsBool();
 		}
 	}

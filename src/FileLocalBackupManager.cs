@@ -65,13 +65,13 @@ namespace DORRAVEL.IHearYou.Backup
 
 		public async Task<BackupSummary> SaveAsync(SessionBackup backup)
 		{
-			var backupSumary = BackupSummary.FromSessionBackup(backup);
-			var filePath = GetFilePath(backupSumary);
+			var backupSummary = BackupSummary.FromSessionBackup(backup);
+			var filePath = GetFilePath(backupSummary);
 			var contents = JsonConvert.SerializeObject(backup);
 			// Serialisation runs before the file is opened, so a serialisation failure leaves any
 			// earlier file with the same name untouched.
 			await WriteTextAsync(filePath, contents);
-			return backupSumary;
+			return backupSummary;
 		}
 
 		private static async Task WriteTextAsync(string filePath, string text)

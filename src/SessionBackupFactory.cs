@@ -43,14 +43,14 @@ namespace DORRAVEL.IHearYou.Backup
 				new SessionModel(haModel)
 			);
 
-			var tempHearingInfo = new HearingInfo(haMda.InsituComfortLevels, haMda.BoneConductionLevels, haMda.HearingThresholdLevels, haMda.SpeechPerceptionTest);
+			var hearingInfo = new HearingInfo(haMda.InsituComfortLevels, haMda.BoneConductionLevels, haMda.HearingThresholdLevels, haMda.SpeechPerceptionTest);
 
 			// The enabled-program list is built first because the property filter below uses it.
 			IEnumerable<ProgramLabel> enabledPrograms = GetProgramsFromMdaAndDeviceProperties(haModel, haMda, clonedHaProperties);
 
 			var filteredProperties = EulearUnReadPropertiesFilter.FilterProperties(clonedHaProperties, enabledPrograms);
 
-			return new SessionBackup(sessionInfo, deviceMetaData, tempHearingInfo, hearingAidProperties, filteredProperties, enabledPrograms);
+			return new SessionBackup(sessionInfo, deviceMetaData, hearingInfo, hearingAidProperties, filteredProperties, enabledPrograms);
 		}
 
 		#endregion

@@ -42,9 +42,9 @@ namespace DORRAVEL.IHearYou.Backup
 
                     // Each file is checked against the running app version before it is kept, and
                     // the first invalid file stops the whole load.
-                    if (!serialisedFile.IsDataValid(IHYversion, out InvalidTuneupException IOE))
+                    if (!serialisedFile.IsDataValid(IHYversion, out InvalidTuneupException invalidTuneupException))
                     {
-                        throw IOE;
+                        throw invalidTuneupException;
                     }
                     else
                     {
