@@ -409,7 +409,7 @@ namespace DORRAVEL.IHearYou.Backup
 					// The fixed polar pattern is only stored when adaptive mode is off. Reading
 					// back, DDMAE 1 selects adaptive mode, and any other value selects fixed.
 					var isAdaptiveMode = activeInputProperty[DdmPropertyItemIds.DdmMode].AsChoice().Value == DdmModeChoice.AdaptiveDirectionalMic;
-					yield return new KeyValuePair<string, decimal>("DDMAE", isAdaptiveMode ? 1 : 0);
+					yield return new KeyValuePair<string, decimal>("DDMAE", isAdaptiveMode ? Yes : No);
 					if (!isAdaptiveMode)
 					{
 						yield return new KeyValuePair<string, decimal>("DDMFPP", SerialiseChoice($"{DdmPropertyItemIds.DdmModule}.{DdmPropertyItemIds.FixedPolarPattern}", activeInputProperty[DdmPropertyItemIds.FixedPolarPattern].AsChoice()));
@@ -425,7 +425,7 @@ namespace DORRAVEL.IHearYou.Backup
 					// DDMFPP). The polar pattern is read from channel 0 only. Channels 0 to 3 must
 					// all exist, or the indexers fail.
 					var isAdaptiveMode = activeInputProperty[McadmPropertyItemIds.McadmMode].AsChoice().Value == DdmModeChoice.AdaptiveDirectionalMic;
-					yield return new KeyValuePair<string, decimal>("DDMAE", isAdaptiveMode ? 1 : 0);
+					yield return new KeyValuePair<string, decimal>("DDMAE", isAdaptiveMode ? Yes : No);
 					yield return new KeyValuePair<string, decimal>("MCADM0Threshold", activeInputProperty[McadmPropertyItemIds.Channels]["0"][McadmPropertyItemIds.OmniThreshold_dBSPL].AsNumeric().Value);
 					yield return new KeyValuePair<string, decimal>("MCADM1Threshold", activeInputProperty[McadmPropertyItemIds.Channels]["1"][McadmPropertyItemIds.OmniThreshold_dBSPL].AsNumeric().Value);
 					yield return new KeyValuePair<string, decimal>("MCADM2Threshold", activeInputProperty[McadmPropertyItemIds.Channels]["2"][McadmPropertyItemIds.OmniThreshold_dBSPL].AsNumeric().Value);
@@ -474,7 +474,7 @@ namespace DORRAVEL.IHearYou.Backup
 		{
 			if (property.Value is BooleanChoice)
 			{
-				return !property.AsBool() ? 0 : 1;
+				return !property.AsBool() ? No : Yes;
 			}
 			if (qualifiedIdentifier == $"{AfsPropertyItemIds.AfsModule}.{AfsPropertyItemIds.Mode}" && afsChoiceTwoWay.ContainsLeftKey(property.Value))
 			{
@@ -489,7 +489,7 @@ namespace DORRAVEL.IHearYou.Backup
 			}
 			if (qualifiedIdentifier == $"{DdmPropertyItemIds.DdmModule}.{DdmPropertyItemIds.DdmMode}")
 			{
-				return property.Value == DdmModeChoice.AdaptiveDirectionalMic ? 1 : 0;
+				return property.Value == DdmModeChoice.AdaptiveDirectionalMic ? Yes : No;
 			}
 			if (qualifiedIdentifier == $"{DdmPropertyItemIds.DdmModule}.{DdmPropertyItemIds.FixedPolarPattern}")
 			{
